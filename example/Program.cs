@@ -41,16 +41,41 @@ public static class Program
 			Console.WriteLine("  " + buttonName + ": " + (button.isEnabled ? "enabled" : "disabled") + ", tooltip " + tooltip.text);
 			button.hoverLeave();
 		}
+		showBonusItem(map, tooltip, "ItemsContainerStandartleft", "BonusButton7");
+		showBonusItem(map, tooltip, "ItemsContainer", "BonusButton1");
 		Console.WriteLine("  coins: " + map.getChildByName<TextObjectTMP>("ShopPointsText").text);
+
+		var levelButton = findChild<MeshAnimatorObject>(map, "blueselector").transform.parent;
+		map.forEachChildren<NIButtonMesh>((button) =>
+		{
+			if (button.transform == levelButton)
+			{
+				Console.WriteLine("  highlighted: " + button.name);
+			}
+			return true;
+		}, true);
+		var play = map.getChildByName<NIButtonMesh>("PlayButton");
+		play.press();
+		play.press();
+		Console.WriteLine("  Play pressed twice, levels started: " + string.Join(", ", W.loadingManager.loadedLevels));
 	}
 
-	private static T findChild<T>(BaseObject parent) where T : BaseObject
+	private static void showBonusItem(RescueTeamMapWindow map, BonusButtonInfoPopup tooltip, string rowName, string itemName)
+	{
+		var item = map.getChildByName<NIContainer>(rowName).getChildByName<NIButtonMesh>(itemName);
+		item.hoverEnter();
+		Console.WriteLine("  " + rowName + "/" + itemName + ": icon " + item.mesh + ", tooltip " + (tooltip.isActiveDeeply() ? tooltip.text : "none"));
+		item.hoverLeave();
+	}
+
+	/// <summary>The first existing child of that type, and of that name where one is given.</summary>
+	private static T findChild<T>(BaseObject parent, string name = null) where T : BaseObject
 	{
 		T found = null;
 		parent.forEachChildren<T>((child) =>
 		{
-			found = (T)child;
-			return false;
+			found = name == null || child.name == name ? (T)child : null;
+			return found == null;
 		}, true);
 		return found;
 	}
