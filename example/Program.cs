@@ -7,6 +7,7 @@ using ni.apps;
 using ni.controls;
 using ni.events;
 using ni.game.based;
+using ni.game.based.events;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.logic;
@@ -27,6 +28,22 @@ public static class Program
 
 		var boot = BaseObject.createObject<RescueTeamBootManager>();
 		showMap(boot.getChildByName<RescueTeamMapWindow>("RescueTeamMapWindow"));
+
+		int achievements = 0;
+		listeners.registerListener<ActionEvent>((evt) =>
+		{
+			achievements += evt.ACTION == "achiev_recieved" ? 1 : 0;
+		});
+		for (int opening = 1; opening <= 2; ++opening)
+		{
+			int achievementsBefore = achievements;
+			var evidence = new EvidenceWindowFabric().create();
+			var effects = Enumerable.Range(0, 7).Where((i) => evidence.getChildByName<MeshAnimatorObject>("appearanceEffect" + i).alpha == 0);
+			Console.WriteLine("Evidence, opening " + opening + ": " + evidence.getChildByName<TextObjectTMP>("evidenceCounterText").text
+				+ ", appearance effect on slots [" + string.Join(", ", effects) + "], achievement sent: " + (achievements > achievementsBefore ? "yes" : "no"));
+			W.advanceTime(5f);
+			evidence.getChildByName<NIButtonMesh>("BackButton").press();
+		}
 	}
 
 	private static void showMap(RescueTeamMapWindow map)

@@ -24,6 +24,11 @@ namespace rescueteam.tests
 			LogicHelper.setProgress(Enumerable.Range(first, last - first + 1));
 		}
 
+		protected static void completeOnly(params int[] levels)
+		{
+			LogicHelper.setProgress(levels);
+		}
+
 		protected static RescueTeamBootManager start()
 		{
 			return BaseObject.createObject<RescueTeamBootManager>();
