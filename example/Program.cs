@@ -44,6 +44,20 @@ public static class Program
 			W.advanceTime(5f);
 			evidence.getChildByName<NIButtonMesh>("BackButton").press();
 		}
+
+		foreach (int tag in new[] { 0, 2, 5 })
+		{
+			storage.writeKey(UserUtil.getUserId() + "_CRIMINAL_TAG_FOUND" + tag, 1);
+		}
+		for (int opening = 1; opening <= 2; ++opening)
+		{
+			var tags = new CriminalTagsWindowFabric().create();
+			W.advanceTime(1f);
+			var animated = Enumerable.Range(0, 8).Where((i) => tags.getChildByName<MeshAnimatorObject>("criminalTag" + i).alpha < 1);
+			Console.WriteLine("Criminal tags, opening " + opening + ": " + tags.getChildByName<TextObjectTMP>("criminalTagsCounterText").text
+				+ ", animating tags [" + string.Join(", ", animated) + "]");
+			tags.getChildByName<NIButtonMesh>("BackButton").press();
+		}
 	}
 
 	private static void showMap(RescueTeamMapWindow map)
