@@ -12,6 +12,7 @@ using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.logic;
 using ni.leaderboard;
+using ni.manuscript;
 using ni.ui;
 using ni.utils.math;
 using ni.utils.str;
@@ -58,6 +59,23 @@ public static class Program
 				+ ", animating tags [" + string.Join(", ", animated) + "]");
 			tags.getChildByName<NIButtonMesh>("BackButton").press();
 		}
+
+		var craft = findChild<CraftCompleteWindow>(boot);
+		showCraft(craft, "radio", "floppy", "topcube", "antenna");
+		showCraft(craft, "kit", "box", "packet", "radio", "watering");
+	}
+
+	private static void showCraft(CraftCompleteWindow craft, string result, params string[] parts)
+	{
+		events.send(new CraftCompletedEvent(Str.create(result), parts.Select((part) => new N<Str, int>(Str.create(part), 1)).ToList()));
+		W.advanceTime(1f);
+		var layout = craft.getChildByName<DisplayObject>(parts.Length == 3 ? "three" : "four");
+		var icons = Enumerable.Range(0, parts.Length + 1).Select((i) => layout.getChildByName<MeshAnimatorObject>("Icon" + i).mesh);
+		Console.WriteLine("Craft complete: layout " + layout.name + " (shown: " + layout.isActiveDeeply() + "), icons [" + string.Join(", ", icons) + "], "
+			+ layout.getChildByName<TextObjectTMP>("TitleText").text + ", " + layout.getChildByName<TextObjectTMP>("DescriptionText").text
+			+ ", scripts allowed: " + ManuscriptEngine.isExecutionAllowed());
+		layout.getChildByName<NIButtonMesh>("OkButton").press();
+		Console.WriteLine("  OK: shown " + craft.isActiveDeeply() + ", scripts allowed: " + ManuscriptEngine.isExecutionAllowed());
 	}
 
 	private static void showMap(RescueTeamMapWindow map)
