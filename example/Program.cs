@@ -63,6 +63,26 @@ public static class Program
 		var craft = findChild<CraftCompleteWindow>(boot);
 		showCraft(craft, "radio", "floppy", "topcube", "antenna");
 		showCraft(craft, "kit", "box", "packet", "radio", "watering");
+
+		var tagFound = findChild<CriminalTagsFoundWindow>(boot);
+		for (int tag = 1; tag <= 2; ++tag)
+		{
+			events.send(new CriminalTagsFoundEvent(Str.create("tag" + tag), false));
+			W.advanceTime(1f);
+			Console.WriteLine("Criminal tag found: shown " + tagFound.isActiveDeeply() + ", " + tagFound.getChildByName<TextObjectTMP>("WindowTitleText").text
+				+ ", " + tagFound.getChildByName<TextObjectTMP>("TitleText").text + ", scripts allowed: " + ManuscriptEngine.isExecutionAllowed());
+			if (tag == 1)
+			{
+				tagFound.getChildByName<NIButtonMesh>("OkButton").press();
+				Console.WriteLine("  OK: shown " + tagFound.isActiveDeeply());
+			}
+			else
+			{
+				events.send("levelCompleted");
+				W.advanceTime(0);
+				Console.WriteLine("  levelCompleted: shown " + tagFound.isActiveDeeply() + ", scripts allowed: " + ManuscriptEngine.isExecutionAllowed());
+			}
+		}
 	}
 
 	private static void showCraft(CraftCompleteWindow craft, string result, params string[] parts)

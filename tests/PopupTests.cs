@@ -93,6 +93,43 @@ namespace rescueteam.tests
 		}
 
 		[Fact]
+		public void tagFoundShowsItsTextsAndClosesOnOk()
+		{
+			events.send(new CriminalTagsFoundEvent(Str.create("tag"), false));
+
+			Assert.True(tagFound.isActiveDeeply());
+			Assert.Equal("%rare_plant_found%", tagFound.getChildByName<TextObjectTMP>("WindowTitleText").text);
+			Assert.Equal("%Collectible_desc_collector%", tagFound.getChildByName<TextObjectTMP>("TitleText").text);
+			Assert.False(ManuscriptEngine.isExecutionAllowed());
+			Assert.True(PlayerStateUtil.isInAttraction());
+			W.advanceTime(0.6f);
+			Assert.Equal(1f, tagFound.transform.localScale.x, 4);
+
+			var ok = tagFound.getChildByName<NIButtonMesh>("OkButton");
+			ok.press();
+			Assert.False(tagFound.isActiveDeeply());
+			Assert.False(PlayerStateUtil.isInAttraction());
+			Assert.True(ManuscriptEngine.isExecutionAllowed());
+			PlayerStateUtil.setInAttraction(true);
+			ok.press();
+			Assert.True(PlayerStateUtil.isInAttraction());
+		}
+
+		[Fact]
+		public void tagFoundKeepsTheCraftPopupOutAndClosesOnLevelCompleted()
+		{
+			events.send(new CriminalTagsFoundEvent(Str.create("tag"), false));
+			sendCraft("radio", "floppy", "topcube", "antenna");
+			Assert.False(craft.isActiveDeeply());
+
+			events.send("levelCompleted");
+			Assert.True(tagFound.isActiveDeeply());
+			W.advanceTime(0);
+			Assert.False(tagFound.isActiveDeeply());
+			Assert.False(PlayerStateUtil.isInAttraction());
+		}
+
+		[Fact]
 		public void popupsAreDroppedWhileBlocked()
 		{
 			W.fieldData.getVariable(SystemStrings.str_IsTutorialActive).setValue(1);
