@@ -83,6 +83,24 @@ public static class Program
 				Console.WriteLine("  levelCompleted: shown " + tagFound.isActiveDeeply() + ", scripts allowed: " + ManuscriptEngine.isExecutionAllowed());
 			}
 		}
+
+		foreach (string picture in new[] { "art1", "art2" })
+		{
+			int completed = 0;
+			var viewer = BaseObject.createObject<ArtViewWindow>();
+			viewer.setPicturePath(Str.create(picture));
+			viewer.run(() =>
+			{
+				completed++;
+			});
+			viewer.mouseUp();
+			bool isEarlyClickIgnored = !viewer.isDestroyed;
+			W.advanceTime(1f);
+			viewer.mouseUp();
+			viewer.mouseUp();
+			Console.WriteLine("Picture viewer: sprite " + viewer.getChildByName<SpriteObject>("picture").sprite + ", early click ignored: " + isEarlyClickIgnored
+				+ ", callback ran " + completed + " time(s), closed: " + viewer.isDestroyed);
+		}
 	}
 
 	private static void showCraft(CraftCompleteWindow craft, string result, params string[] parts)
