@@ -44,6 +44,18 @@ namespace rescueteam.tests
 			return layout.getChildByName<MeshAnimatorObject>(icon).mesh.ToString();
 		}
 
+		/// <summary>OK hides the pop-up and releases the attraction and the scripts; a second OK does nothing.</summary>
+		private static void assertOkClosesOnce(DisplayObject popup, NIButtonMesh ok)
+		{
+			ok.press();
+			Assert.False(popup.isActiveDeeply());
+			Assert.False(PlayerStateUtil.isInAttraction());
+			Assert.True(ManuscriptEngine.isExecutionAllowed());
+			PlayerStateUtil.setInAttraction(true);
+			ok.press();
+			Assert.True(PlayerStateUtil.isInAttraction());
+		}
+
 		[Fact]
 		public void craftCompleteShowsThreePartsAndClosesOnOk()
 		{
@@ -66,14 +78,7 @@ namespace rescueteam.tests
 			W.advanceTime(0.1f);
 			Assert.Equal(1f, craft.transform.localScale.x, 4);
 
-			var ok = three.getChildByName<NIButtonMesh>("OkButton");
-			ok.press();
-			Assert.False(craft.isActiveDeeply());
-			Assert.False(PlayerStateUtil.isInAttraction());
-			Assert.True(ManuscriptEngine.isExecutionAllowed());
-			PlayerStateUtil.setInAttraction(true);
-			ok.press();
-			Assert.True(PlayerStateUtil.isInAttraction());
+			assertOkClosesOnce(craft, three.getChildByName<NIButtonMesh>("OkButton"));
 		}
 
 		[Fact]
@@ -105,14 +110,7 @@ namespace rescueteam.tests
 			W.advanceTime(0.6f);
 			Assert.Equal(1f, tagFound.transform.localScale.x, 4);
 
-			var ok = tagFound.getChildByName<NIButtonMesh>("OkButton");
-			ok.press();
-			Assert.False(tagFound.isActiveDeeply());
-			Assert.False(PlayerStateUtil.isInAttraction());
-			Assert.True(ManuscriptEngine.isExecutionAllowed());
-			PlayerStateUtil.setInAttraction(true);
-			ok.press();
-			Assert.True(PlayerStateUtil.isInAttraction());
+			assertOkClosesOnce(tagFound, tagFound.getChildByName<NIButtonMesh>("OkButton"));
 		}
 
 		[Fact]

@@ -118,7 +118,7 @@ public static class W
 
 		public static void AddChild(BaseObject child)
 		{
-			root.addChild(child, child.transform.localPosition, false);
+			root.addChild(child, Vector3.zero, true);
 		}
 	}
 
