@@ -1,10 +1,8 @@
 // The host's part: sets a player's progress, starts the game on the stand-ins as the engine
 // would, drives each screen once and prints what it shows.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ni.apps;
-using ni.controls;
 using ni.events;
 using ni.game.based;
 using ni.game.based.events;
@@ -13,7 +11,6 @@ using ni.game.based.ui;
 using ni.game.logic;
 using ni.leaderboard;
 using ni.manuscript;
-using ni.ui;
 using ni.utils.math;
 using ni.utils.str;
 using rescueteam;

@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using ni.game.based;
 using ni.game.logic;
-using rescueteam;
 using Xunit;
 
 // The stand-in world and the windows' static flags outlive a test: one test at a time.
