@@ -202,20 +202,13 @@ namespace ni.utils
 			ourTweens.Remove(tween);
 		}
 
-		/// <summary>A tween of the object's alpha, and of its children's too when isRecursive.</summary>
+		/// <summary>A tween of the object's alpha. Whether the engine would fade its children too
+		/// (isRecursive) only changes what it draws.</summary>
 		public static Tween getTween(MeshAnimatorObject obj, bool isRecursive, float from, float to, float duration, TweenEase ease = null)
 		{
 			return new TweenVO(duration, from, to, ease, (value) =>
 			{
 				obj.setAlpha((float)value);
-				if (isRecursive)
-				{
-					obj.forEachChildren<MeshAnimatorObject>((child) =>
-					{
-						((MeshAnimatorObject)child).setAlpha((float)value);
-						return true;
-					}, true);
-				}
 			});
 		}
 

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ni.camera;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;
@@ -134,7 +133,7 @@ namespace ni.ui
 	}
 
 	/// <summary>The level map: level buttons open up to the first level not passed, over a
-	/// scrollable layer kept inside its size.</summary>
+	/// scrollable layer.</summary>
 	public abstract class MapWindow : UIWindowBase
 	{
 		private const string LEVEL_BUTTON_PREFIX = "PlayLevelButton";
@@ -142,7 +141,6 @@ namespace ni.ui
 		protected int myLevelToPlay;
 		protected bool myIsPlayButtonPressed;
 		private BaseObject myScrollableLayer;
-		private Vector2 myScrollableSize;
 
 		public bool isScrollLocked { get; private set; }
 
@@ -173,10 +171,10 @@ namespace ni.ui
 			}, true);
 		}
 
+		/// <summary>The stand-in draws no view to keep inside the layer, so the size is not used.</summary>
 		protected void setLayerScrollable(BaseObject layer, float width, float height)
 		{
 			myScrollableLayer = layer;
-			myScrollableSize = new Vector2(width, height);
 		}
 
 		protected void setScrollLocked(bool isLocked)
@@ -184,16 +182,12 @@ namespace ni.ui
 			isScrollLocked = isLocked;
 		}
 
-		/// <summary>Moves the layer, no further than keeps the view inside its size.</summary>
 		protected void setScrollableLayerPosition(float x, float y)
 		{
-			if (myScrollableLayer == null)
+			if (myScrollableLayer != null)
 			{
-				return;
+				myScrollableLayer.transform.localPosition = new Vector3(x, y, myScrollableLayer.transform.localPosition.z);
 			}
-			float maxX = Math.Max(0, (myScrollableSize.x - (CameraUtils.getMaxX() - CameraUtils.getMinX())) / 2);
-			float maxY = Math.Max(0, (myScrollableSize.y - (CameraUtils.getMaxY() - CameraUtils.getMinY())) / 2);
-			myScrollableLayer.transform.localPosition = new Vector3(Math.Clamp(x, -maxX, maxX), Math.Clamp(y, -maxY, maxY), myScrollableLayer.transform.localPosition.z);
 		}
 
 		protected override void onChangeScreenSize(CameraResizedEvent evt)
