@@ -142,6 +142,9 @@ public static class Program
 		play.press();
 		play.press();
 		Console.WriteLine("  Play pressed twice, levels started: " + string.Join(", ", W.loadingManager.loadedLevels));
+		map.setActive(true);
+		Console.WriteLine("  shown again: ShopButton " + (map.getChildByName<NIButtonMesh>("ShopButton").isEnabled ? "enabled" : "disabled")
+			+ ", EvidenceButton " + (map.getChildByName<NIButtonMesh>("EvidenceButton").isEnabled ? "enabled" : "disabled"));
 	}
 
 	private static void showBonusItem(RescueTeamMapWindow map, BonusButtonInfoPopup tooltip, string rowName, string itemName)

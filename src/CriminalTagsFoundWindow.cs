@@ -101,6 +101,8 @@ namespace rescueteam.ui
 
 			addDestroyHandler(() => 
 			{
+				cancelShow();
+
 				if (myTween1 != null)
 				{
 					myTween1.destroy();

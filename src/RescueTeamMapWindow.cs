@@ -112,6 +112,7 @@ namespace rescueteam.ui
                 // unlock level of 10, it opens once the first not-passed level is 10 or higher.
                 bool isShopAvailable = (W.management.isExtraModeAvailable() && W.management.isExtraModePageCompleted() || LogicHelper.isExtraMode() || !(W.configuration.unlockShopLevel() > LogicHelper.getFirstNotPassedLevel()));
 
+                this.myIsShopAvailable = isShopAvailable;
                 this.myShopButton.setEnabled(isShopAvailable);
                 // The hover text is chosen from isShopAvailable as captured here. It does not
                 // change if progress changes while the window is open.
@@ -146,6 +147,7 @@ namespace rescueteam.ui
                 // lastLevelInMarkedArea.
                 bool isEvidenceAvailable = (W.management.isExtraModeAvailable() && W.management.isExtraModePageCompleted() || LogicHelper.isExtraMode() || !(W.configuration.lastLevelInMarkedArea() > LogicHelper.getFirstNotPassedLevel()));
 
+                this.myIsEvidenceAvailable = isEvidenceAvailable;
                 this.myEvidenceButton.setEnabled(isEvidenceAvailable);
                 this.myEvidenceButton.addOnHoverEnterDelegate(delegate
                 {
@@ -571,7 +573,8 @@ namespace rescueteam.ui
         }
 
         /// <summary>
-        /// Each time the window is shown again, the coin total is refreshed, since it may have
+        /// Each time the window is shown again, the shop and evidence buttons get back the
+        /// availability computed in onCreated, and the coin total is refreshed, since it may have
         /// changed while the window was hidden.
         /// </summary>
         protected override void onSetActive(bool isActive)
@@ -581,11 +584,11 @@ namespace rescueteam.ui
             {
                 if (this.myShopButton != null)
                 {
-                    this.myShopButton.setEnabled(true);
+                    this.myShopButton.setEnabled(this.myIsShopAvailable);
                 }
                 if (this.myEvidenceButton != null)
                 {
-                    this.myEvidenceButton.setEnabled(true);
+                    this.myEvidenceButton.setEnabled(this.myIsEvidenceAvailable);
                 }
             }
             
@@ -621,6 +624,8 @@ namespace rescueteam.ui
         }
 
         private bool myIsBonusButtonInfoPopupShowEnabled = true;
+        private bool myIsShopAvailable;
+        private bool myIsEvidenceAvailable;
 
         private static readonly Str PASSED_LEVELS = Str.create("%passed_levels%");
 

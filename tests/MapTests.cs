@@ -100,6 +100,9 @@ namespace rescueteam.tests
 
 			Assert.Equal(isShop, map.getChildByName<NIButtonMesh>("ShopButton").isEnabled);
 			Assert.Equal(isEvidence, map.getChildByName<NIButtonMesh>("EvidenceButton").isEnabled);
+			map.setActive(true);
+			Assert.Equal(isShop, map.getChildByName<NIButtonMesh>("ShopButton").isEnabled);
+			Assert.Equal(isEvidence, map.getChildByName<NIButtonMesh>("EvidenceButton").isEnabled);
 			var criminalTags = map.getChildByName<NIButtonMesh>("CriminalTagsButton");
 			Assert.Equal(isCriminalTags, criminalTags.isEnabled);
 			criminalTags.hoverEnter();

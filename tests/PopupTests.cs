@@ -141,5 +141,27 @@ namespace rescueteam.tests
 			Assert.False(craft.isActiveDeeply());
 			Assert.True(ManuscriptEngine.isExecutionAllowed());
 		}
+
+		[Fact]
+		public void popupsDestroyedWhileOpenReleaseThePlayer()
+		{
+			sendCraft("radio", "floppy", "topcube", "antenna");
+			craft.destroy();
+			Assert.False(PlayerStateUtil.isInAttraction());
+			Assert.True(ManuscriptEngine.isExecutionAllowed());
+			events.send(new CriminalTagsFoundEvent(Str.create("tag"), false));
+			tagFound.destroy();
+			Assert.False(PlayerStateUtil.isInAttraction());
+
+			var boot = start();
+			events.send(new CriminalTagsFoundEvent(Str.create("tag"), false));
+			var newTagFound = existing<CriminalTagsFoundWindow>(boot).Single();
+			Assert.True(newTagFound.isActiveDeeply());
+			newTagFound.getChildByName<NIButtonMesh>("OkButton").press();
+			sendCraft("radio", "floppy", "topcube", "antenna");
+			var newCraft = existing<CraftCompleteWindow>(boot).Single();
+			Assert.True(newCraft.isActiveDeeply());
+			newCraft.destroy();
+		}
 	}
 }
