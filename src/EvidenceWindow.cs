@@ -261,6 +261,7 @@ namespace rescueteam.ui
 			{
 				tween.step(false);
 				tween.destroy();
+				tween = null;
 			});
 		
 			addDestroyHandler(() =>
