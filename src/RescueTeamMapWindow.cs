@@ -61,7 +61,7 @@ namespace rescueteam.ui
             // The passed-levels text fills the localized template with the number of passed levels
             // and the total. The total comes from the extra-mode level count when extra mode is
             // on, and from the main count otherwise.
-            if ((bool)this.myTextBarMultiline && this.myInfoText != null)
+            if (this.myTextBarMultiline && this.myInfoText != null)
             {
                 RescueTeamUIHelper.setBottomPanelPositionAndSize(this.myTextBarMultiline, this.myInfoText, -1f);
                 string stringFormatTemplate = W.texts.get(PASSED_LEVELS);
@@ -241,7 +241,7 @@ namespace rescueteam.ui
             {
                 // The flag makes the handler run only once. Repeated clicks before the level loads
                 // cannot start it twice, and all buttons are locked at the same moment.
-                this.myPlayButton.addListener((NIButtonBaseMesh.onButtonPressed)delegate (NIButtonBaseMesh btn)
+                this.myPlayButton.addListener(delegate (NIButtonBaseMesh btn)
                 {
                     if (!this.myIsPlayButtonPressed)
                     {
@@ -269,7 +269,7 @@ namespace rescueteam.ui
             // tooltips are suppressed. At zero or below the tooltips are allowed again.
             ulong tutorialVarListenerId = tutorialVar.addValueListener(delegate (CalcVarBase calcVar, float oldValue, float newValue)
             {
-                if (TypeConvert.asFloat(newValue) > 0f)
+                if (newValue > 0f)
                 {
                     myMapInfoPopup.hidePopup(true, -1);
                     myBonusButtonInfoPopup.hidePopup(true, -1);
@@ -446,9 +446,8 @@ namespace rescueteam.ui
             // Strips the 15-character "PlayLevelButton" prefix, so "PlayLevelButton12" gives "12".
             // A name that does not parse leaves levelNum at 0, and the button then gets no
             // highlight or hover handlers.
-            string text = b.name.Substring(15);
             int levelNum = 0;
-            int.TryParse(text, out levelNum);
+            int.TryParse(b.name.Substring(15), out levelNum);
             // Only buttons with a positive level number get the selection highlight, the hover
             // highlight and the info popup.
             if (levelNum > 0)
@@ -462,7 +461,6 @@ namespace rescueteam.ui
                         D.T xt_level = EELevelObject.createEntityForAnimator(levelToPlayHighlightName, SystemStrings.str_idle0, null, SequenceSwitchType.Normal);
                         e.b levelFactory = xt_level.a<e.b>(e.b.ebx);
                         xt_level.a<E.S>(E.S.dyt).B(false);
-                        _ = b.TransformDataComponent;
                         b.addChild(levelFactory.d(), new Vector3(0f, 0f, 0.001f), false);
                         levelFactory.a(0.5f, 0.4f);
                     }, "highlight button");

@@ -90,14 +90,6 @@ namespace ni.utils.calc
 			}
 		}
 	}
-
-	public static class TypeConvert
-	{
-		public static float asFloat(object value)
-		{
-			return Convert.ToSingle(value, CultureInfo.InvariantCulture);
-		}
-	}
 }
 
 namespace ni.sound

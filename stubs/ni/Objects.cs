@@ -27,11 +27,6 @@ namespace ni.game.based
 			get { return transform; }
 		}
 
-		public Transform TransformDataComponent
-		{
-			get { return transform; }
-		}
-
 		/// <summary>Makes a T, puts it under parent and calls its onCreated. The stand-in has one
 		/// scene, so isPersistent changes nothing.</summary>
 		public static T createObject<T>(BaseObject parent = null, bool isPersistent = false) where T : BaseObject, new()
