@@ -342,7 +342,7 @@ namespace rescueteam.ui
             {
                 // Pins the container's x to 1.3 units inside the right edge of the camera, keeping
                 // y and z. The same happens for the right-hand container.
-                this.myItemsFoundContainer.transform.position = W.math.getVec3(this.myItemsFoundContainer.transform.position, CameraUtils.getMaxX() + -1.3f);
+                this.myItemsFoundContainer.transform.position = W.math.getVec3(this.myItemsFoundContainer.transform.position, CameraUtils.getMaxX() + itemContainerXOffset);
             }
         }
 
@@ -388,7 +388,7 @@ namespace rescueteam.ui
         {
             if (this.myItemsFoundContainerStandartright != null)
             {
-                this.myItemsFoundContainerStandartright.transform.position = W.math.getVec3(this.myItemsFoundContainerStandartright.transform.position, CameraUtils.getMaxX() + -1.3f);
+                this.myItemsFoundContainerStandartright.transform.position = W.math.getVec3(this.myItemsFoundContainerStandartright.transform.position, CameraUtils.getMaxX() + itemContainerStandartrightXOffset);
             }
         }
 
@@ -434,9 +434,9 @@ namespace rescueteam.ui
         {
             if (this.myItemsFoundContainerStandartleft != null)
             {
-                // Subtracting -1.3 puts this container 1.3 units inside the left edge of the
-                // camera, mirroring the right-hand ones.
-                this.myItemsFoundContainerStandartleft.transform.position = W.math.getVec3(this.myItemsFoundContainerStandartleft.transform.position, CameraUtils.getMinX() - -1.3f);
+                // Subtracting the -1.3 offset puts this container 1.3 units inside the left edge
+                // of the camera, mirroring the right-hand ones.
+                this.myItemsFoundContainerStandartleft.transform.position = W.math.getVec3(this.myItemsFoundContainerStandartleft.transform.position, CameraUtils.getMinX() - itemContainerStandartleftXOffset);
             }
         }
 
