@@ -62,9 +62,9 @@ namespace rescueteam.ui
 			{
 				// The four lists are filled with the same indices so that the entries at a given
 				// index refer to the same evidence slot.
-				var eveidenceIcon = this.getChildByName<MeshAnimatorObject>("evidenceTag" + i);
-				myEvidenceIcons.Add(eveidenceIcon);
-				setupPopup(eveidenceIcon, i);
+				var evidenceIcon = this.getChildByName<MeshAnimatorObject>("evidenceTag" + i);
+				myEvidenceIcons.Add(evidenceIcon);
+				setupPopup(evidenceIcon, i);
 			}
 
 			for (int i = 0; i < RescueTeamResManager.getEvidenceCount(); ++i)

@@ -252,14 +252,14 @@ namespace rescueteam.ui
                 });
             }
             this.setPlayButtonPosition();
-            NIButtonMesh nibuttonMesh = this.getChildByName<NIButtonMesh>("OlympusButton");
-            if (nibuttonMesh != null)
+            NIButtonMesh olympusButton = this.getChildByName<NIButtonMesh>("OlympusButton");
+            if (olympusButton != null)
             {
-                nibuttonMesh.addOnHoverEnterDelegate(delegate
+                olympusButton.addOnHoverEnterDelegate(delegate
                 {
                     this.setScrollLocked(true);
                 });
-                nibuttonMesh.addOnHoverLeaveDelegate(delegate
+                olympusButton.addOnHoverLeaveDelegate(delegate
                 {
                     this.setScrollLocked(false);
                 });
@@ -293,7 +293,7 @@ namespace rescueteam.ui
         /// Shows the item icon and tooltip once showAfterLevel is completed; otherwise a lock icon.
         /// A missing child with buttonName is not checked.
         /// </summary>
-        private void initBonusButton(string buttonName, int titleIndes, Str iconName, int showAfterLevel)
+        private void initBonusButton(string buttonName, int titleIndex, Str iconName, int showAfterLevel)
         {
             if (this.myItemsFoundContainer != null)
             {
@@ -308,7 +308,7 @@ namespace rescueteam.ui
                         if (this.myIsBonusButtonInfoPopupShowEnabled)
                         {
                             myBonusButtonInfoPopup.hidePopup(true, -1);
-                            myBonusButtonInfoPopup.setTexts("%sert_bug" + titleIndes.ToString() + "%");
+                            myBonusButtonInfoPopup.setTexts("%sert_bug" + titleIndex.ToString() + "%");
                             Vector3 position = bonusButton.transform.position;
                             // The tooltip opens 1.8 units to the left of the button and 1 unit
                             // nearer along z.
@@ -346,7 +346,7 @@ namespace rescueteam.ui
             }
         }
 
-        private void initBonusButtonStandartright(string buttonNameStandartright, int titleIndes, Str iconName, int showAfterLevel)
+        private void initBonusButtonStandartright(string buttonNameStandartright, int titleIndex, Str iconName, int showAfterLevel)
         {
             if (this.myItemsFoundContainerStandartright != null)
             {
@@ -359,7 +359,7 @@ namespace rescueteam.ui
                         if (this.myIsBonusButtonInfoPopupShowEnabled)
                         {
                             myBonusButtonInfoPopup.hidePopup(true, -1);
-                            myBonusButtonInfoPopup.setTexts("%sert_bug_Standartright" + titleIndes.ToString() + "%");
+                            myBonusButtonInfoPopup.setTexts("%sert_bug_Standartright" + titleIndex.ToString() + "%");
                             Vector3 position = bonusButton.transform.position;
                             myBonusButtonInfoPopup.showPopup(new Vector3(position.x - 1.8f, position.y, position.z - 1f), -1);
                         }
@@ -392,7 +392,7 @@ namespace rescueteam.ui
             }
         }
 
-        private void initBonusButtonStandartleft(string buttonNameStandartleft, int titleIndes, Str iconName, int showAfterLevel)
+        private void initBonusButtonStandartleft(string buttonNameStandartleft, int titleIndex, Str iconName, int showAfterLevel)
         {
             if (this.myItemsFoundContainerStandartleft != null)
             {
@@ -405,7 +405,7 @@ namespace rescueteam.ui
                         if (this.myIsBonusButtonInfoPopupShowEnabled)
                         {
                             myBonusButtonInfoPopup.hidePopup(true, -1);
-                            myBonusButtonInfoPopup.setTexts("%sert_bug_Standartleft" + titleIndes.ToString() + "%");
+                            myBonusButtonInfoPopup.setTexts("%sert_bug_Standartleft" + titleIndex.ToString() + "%");
                             Vector3 position = bonusButton.transform.position;
                             myBonusButtonInfoPopup.showPopup(new Vector3(position.x - 1.8f, position.y, position.z - 1f), -1);
                         }
@@ -458,9 +458,9 @@ namespace rescueteam.ui
                     // sits 0.001 along z from the button, so the two do not share a depth.
                     W.loadingManager.assetAction(0, delegate
                     {
-                        D.T xt_level = EELevelObject.createEntityForAnimator(levelToPlayHighlightName, SystemStrings.str_idle0, null, SequenceSwitchType.Normal);
-                        e.b levelFactory = xt_level.a<e.b>(e.b.ebx);
-                        xt_level.a<E.S>(E.S.dyt).B(false);
+                        D.T entityForAnimator = EELevelObject.createEntityForAnimator(levelToPlayHighlightName, SystemStrings.str_idle0, null, SequenceSwitchType.Normal);
+                        e.b levelFactory = entityForAnimator.a<e.b>(e.b.ebx);
+                        entityForAnimator.a<E.S>(E.S.dyt).B(false);
                         b.addChild(levelFactory.d(), new Vector3(0f, 0f, 0.001f), false);
                         levelFactory.a(0.5f, 0.4f);
                     }, "highlight button");
@@ -479,13 +479,13 @@ namespace rescueteam.ui
                         if (this.myLevelButtonHoverHighlight == null)
                         {
                             D.T entityForAnimator = EELevelObject.createEntityForAnimator(levelHoveredHighlightName, SystemStrings.str_idle0, null, SequenceSwitchType.Normal);
-                            e.b g = entityForAnimator.a<e.b>(e.b.ebx);
-                            g.a(0.62f, 0.496f);
+                            e.b levelFactory = entityForAnimator.a<e.b>(e.b.ebx);
+                            levelFactory.a(0.62f, 0.496f);
                             
                             E.S hideable = entityForAnimator.a<E.S>(E.S.dyt);
                             hideable.B(false);
 
-                            this.myLevelButtonHoverHighlight = g.d();
+                            this.myLevelButtonHoverHighlight = levelFactory.d();
                         }
 
                         b.addChild(this.myLevelButtonHoverHighlight, new Vector3(0, 0, 0.001f), false);
@@ -506,10 +506,10 @@ namespace rescueteam.ui
                         // The static transform is stored so the per-frame update can keep the
                         // popup attached to this button while the map scrolls.
                         myTransformForPopup = b._sys_transform;
-                        Vector3 vector = b._sys_transform.position;
+                        Vector3 position = b._sys_transform.position;
                         // The popup sits 0.65 above the button, with z fixed at 100 rather than
                         // taken from the button.
-                        myMapInfoPopup.showPopup(new Vector3(vector.x, vector.y + 0.65f, 100f), -1);
+                        myMapInfoPopup.showPopup(new Vector3(position.x, position.y + 0.65f, 100f), -1);
                     }
                 });
                 b.addOnHoverLeaveDelegate(delegate
@@ -602,10 +602,10 @@ namespace rescueteam.ui
         {
             int levelToPlay = LogicHelper.getLevelToPlay();
             
-            NIButtonMesh nibuttonMesh = this.getChildByName<NIButtonMesh>("PlayLevelButton" + levelToPlay.ToString());
-            if (nibuttonMesh != null)
+            NIButtonMesh levelToPlayButton = this.getChildByName<NIButtonMesh>("PlayLevelButton" + levelToPlay.ToString());
+            if (levelToPlayButton != null)
             {
-                this.setScrollableLayerPosition(-nibuttonMesh.transform.localPosition.x, -nibuttonMesh.transform.localPosition.y);
+                this.setScrollableLayerPosition(-levelToPlayButton.transform.localPosition.x, -levelToPlayButton.transform.localPosition.y);
                 return;
             }
             this.setScrollableLayerPosition(0f, 0f);
