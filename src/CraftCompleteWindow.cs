@@ -98,14 +98,14 @@ namespace rescueteam.ui
 					}
 	
 					var titleText = chosenOne.getChildByName<TextObjectTMP>("TitleText");
-					var progressText = chosenOne.getChildByName<TextObjectTMP>("DescriptionText");
+					var descriptionText = chosenOne.getChildByName<TextObjectTMP>("DescriptionText");
 
 					myOkButton = chosenOne.getChildByName<NIButtonMesh>("OkButton");
 
 					// The percent signs mark a localisation key, e.g. result "radio" gives the key
 					// "%radio_crafted_label%".
 					titleText.setText("%" + evt.myResultName + "_crafted_label%");
-					progressText.setText("%" + evt.myResultName + "_crafted_desc%");
+					descriptionText.setText("%" + evt.myResultName + "_crafted_desc%");
 
 					if (myOkButton != null)
 					{
@@ -147,72 +147,72 @@ namespace rescueteam.ui
 
 		private void setupIconsForThree(DisplayObject chosenOne, CraftCompletedEvent evt)
 		{
-			var iconFloppy = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
-			if (iconFloppy != null)
+			var iconPart0 = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
+			if (iconPart0 != null)
 			{
 				// The slot order matters: Icon0 to Icon2 take parts 0 to 2, and the last slot
 				// shows the crafted result.
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[0].A());
-				iconFloppy.setMesh(iconName);
+				iconPart0.setMesh(iconName);
 			}
 
-			var iconTopCube = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
-			if (iconTopCube != null)
+			var iconPart1 = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
+			if (iconPart1 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[1].A());
-				iconTopCube.setMesh(iconName);
+				iconPart1.setMesh(iconName);
 			}
 
-			var iconRadio = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
-			if (iconRadio != null)
+			var iconPart2 = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
+			if (iconPart2 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[2].A());
-				iconRadio.setMesh(iconName);
+				iconPart2.setMesh(iconName);
 			}
 
-			var gift = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
-			if (gift != null)
+			var iconResult = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
+			if (iconResult != null)
 			{
 				Str icon = LogicHelper.getIcon2Name(evt.myResultName);
-				gift.setMesh(icon);
+				iconResult.setMesh(icon);
 			}
 		}
 
 		private void setupIconsForFour(DisplayObject chosenOne, CraftCompletedEvent evt)
 		{
-			var iconBox = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
-			if (iconBox != null)
+			var iconPart0 = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
+			if (iconPart0 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[0].A());
-				iconBox.setMesh(iconName);
+				iconPart0.setMesh(iconName);
 			}
 
-			var iconPacket = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
-			if (iconPacket != null)
+			var iconPart1 = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
+			if (iconPart1 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[1].A());
-				iconPacket.setMesh(iconName);
+				iconPart1.setMesh(iconName);
 			}
 
-			var iconRadio = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
-			if (iconRadio != null)
+			var iconPart2 = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
+			if (iconPart2 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[2].A());
-				iconRadio.setMesh(iconName);
+				iconPart2.setMesh(iconName);
 			}
 
-			var iconWatering = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
-			if (iconWatering != null)
+			var iconPart3 = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
+			if (iconPart3 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[3].A());
-				iconWatering.setMesh(iconName);
+				iconPart3.setMesh(iconName);
 			}
 			
-			var gift = chosenOne.getChildByName<MeshAnimatorObject>("Icon4");
-			if (gift != null)
+			var iconResult = chosenOne.getChildByName<MeshAnimatorObject>("Icon4");
+			if (iconResult != null)
 			{
 				Str icon = LogicHelper.getIcon2Name(evt.myResultName);
-				gift.setMesh(icon);
+				iconResult.setMesh(icon);
 			}
 		}
 

@@ -120,70 +120,70 @@ namespace rescueteam.ui
 
 		private void setupIconsForThree(DisplayObject chosenOne, CraftCompletedEvent evt)
 		{
-			var iconFloppy = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
-			if (iconFloppy != null)
+			var iconPart0 = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
+			if (iconPart0 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[0].A());
-				iconFloppy.setMesh(iconName);
+				iconPart0.setMesh(iconName);
 			}
 
-			var iconTopCube = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
-			if (iconTopCube != null)
+			var iconPart1 = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
+			if (iconPart1 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[1].A());
-				iconTopCube.setMesh(iconName);
+				iconPart1.setMesh(iconName);
 			}
 
-			var iconRadio = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
-			if (iconRadio != null)
+			var iconPart2 = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
+			if (iconPart2 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[2].A());
-				iconRadio.setMesh(iconName);
+				iconPart2.setMesh(iconName);
 			}
 
-			var gift = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
-			if (gift != null)
+			var iconResult = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
+			if (iconResult != null)
 			{
 				Str icon = LogicHelper.getIcon2Name(evt.myResultName);
-				gift.setMesh(icon);
+				iconResult.setMesh(icon);
 			}
 		}
 
 		private void setupIconsForFour(DisplayObject chosenOne, CraftCompletedEvent evt)
 		{
-			var iconBox = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
-			if (iconBox != null)
+			var iconPart0 = chosenOne.getChildByName<MeshAnimatorObject>("Icon0");
+			if (iconPart0 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[0].A());
-				iconBox.setMesh(iconName);
+				iconPart0.setMesh(iconName);
 			}
 
-			var iconPacket = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
-			if (iconPacket != null)
+			var iconPart1 = chosenOne.getChildByName<MeshAnimatorObject>("Icon1");
+			if (iconPart1 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[1].A());
-				iconPacket.setMesh(iconName);
+				iconPart1.setMesh(iconName);
 			}
 
-			var iconRadio = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
-			if (iconRadio != null)
+			var iconPart2 = chosenOne.getChildByName<MeshAnimatorObject>("Icon2");
+			if (iconPart2 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[2].A());
-				iconRadio.setMesh(iconName);
+				iconPart2.setMesh(iconName);
 			}
 
-			var iconWatering = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
-			if (iconWatering != null)
+			var iconPart3 = chosenOne.getChildByName<MeshAnimatorObject>("Icon3");
+			if (iconPart3 != null)
 			{
 				Str iconName = LogicHelper.getIcon2Name(evt.myPartNames[3].A());
-				iconWatering.setMesh(iconName);
+				iconPart3.setMesh(iconName);
 			}
 			
-			var gift = chosenOne.getChildByName<MeshAnimatorObject>("Icon4");
-			if (gift != null)
+			var iconResult = chosenOne.getChildByName<MeshAnimatorObject>("Icon4");
+			if (iconResult != null)
 			{
 				Str icon = LogicHelper.getIcon2Name(evt.myResultName);
-				gift.setMesh(icon);
+				iconResult.setMesh(icon);
 			}
 		}
 
